@@ -19,6 +19,9 @@ namespace My_Project
         public Series ChartSeries { get; set; }
     }
 
+    // Fill of the band below a horizon
+    public enum HorizonFillStyle { None, Solid, Pattern }
+
     // Horizon class
     public class Horizon
     {

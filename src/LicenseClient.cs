@@ -22,7 +22,8 @@ namespace My_Project
 
     public static class LicenseManager
     {
-        private const string ApiBaseUrl = "https://license-server.example";
+        // The server's address is a setting, read at each call.
+        private static string ApiBaseUrl => My_Project.Properties.Settings.Default.LicenseServerUrl;
         /// <summary>
         /// One shared client is reused for all requests.
         /// </summary>
