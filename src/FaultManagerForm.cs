@@ -140,6 +140,9 @@ namespace My_Project
                 // Clearing DataSource first forces the ListBox to rebind; reassigning the same
                 // list instance would not refresh after in-place adds, renames or removals.
                 lstP.DataSource = null;
+                // A new binding context drops the old list position, which Mono would otherwise
+                // select even after the list has become empty.
+                lstP.BindingContext = new BindingContext();
                 lstP.DataSource = _faults;
                 lstP.DisplayMember = "Name";
             }

@@ -79,9 +79,9 @@ namespace My_Project
             Button btnChangeColor = new Button { Text = "Change", Location = new Point(310, 65) };
 
             Label lblFill = new Label { Text = "Fill:", Location = new Point(190, 110), AutoSize = true };
-            RadioButton rbNone = new RadioButton { Name = "rbNone", Text = "None", Location = new Point(270, 107), AutoSize = true };
-            RadioButton rbSolid = new RadioButton { Name = "rbSolid", Text = "Solid", Location = new Point(330, 107), AutoSize = true };
-            RadioButton rbPattern = new RadioButton { Name = "rbPattern", Text = "Pattern", Location = new Point(390, 107), AutoSize = true };
+            RadioButton rbNone = new RadioButton { Name = "rbNone", Text = "None", Location = new Point(270, 105), Width = 60 };
+            RadioButton rbSolid = new RadioButton { Name = "rbSolid", Text = "Solid", Location = new Point(335, 105), Width = 60 };
+            RadioButton rbPattern = new RadioButton { Name = "rbPattern", Text = "Pattern", Location = new Point(400, 105), Width = 75 };
 
             Label lblPattern = new Label { Text = "Pattern:", Location = new Point(190, 150), AutoSize = true };
             Label lblPatternName = new Label { Name = "lblPatternName", Location = new Point(270, 150), Size = new Size(110, 20) };
@@ -120,11 +120,11 @@ namespace My_Project
 
             btnChangePattern.Click += (s, e) => {
                 if (lstProps.SelectedItem is Horizon) {
-                    HatchStyle? picked = PickPattern(_pendingHatch);
-                    if (picked.HasValue) {
-                        _pendingHatch = picked.Value;
-                        _pendingPatternName = picked.Value.ToString();
-                        lblPatternName.Text = _pendingPatternName;
+                    string picked = PickPattern(_pendingHatch);
+                    if (picked != null) {
+                        _pendingHatch = (HatchStyle)Enum.Parse(typeof(HatchStyle), picked);
+                        _pendingPatternName = picked;
+                        lblPatternName.Text = picked;
                     }
                 }
             };
@@ -202,33 +202,33 @@ namespace My_Project
         }
 
         /// <summary>
-        /// A small dialog listing the hatch styles; returns the chosen one, or null when cancelled.
+        /// A small dialog listing the hatch styles by name; returns the chosen name, or null when
+        /// cancelled.
         /// </summary>
-        private HatchStyle? PickPattern(HatchStyle current)
+        private string PickPattern(HatchStyle current)
         {
             using (Form picker = new Form { Text = "Select Pattern", Size = new Size(260, 360), FormBorderStyle = FormBorderStyle.FixedDialog, MaximizeBox = false, MinimizeBox = false })
             {
                 ListBox lstPatterns = new ListBox { Name = "lstPatterns", Location = new Point(10, 10), Size = new Size(225, 270), DrawMode = DrawMode.OwnerDrawFixed, ItemHeight = 24 };
-                foreach (HatchStyle hs in Enum.GetValues(typeof(HatchStyle)).Cast<HatchStyle>().Distinct()) lstPatterns.Items.Add(hs);
-                lstPatterns.SelectedItem = current;
+                // Min and Max only repeat the first and the last style.
+                lstPatterns.Items.AddRange(Enum.GetNames(typeof(HatchStyle)).Where(n => n != "Min" && n != "Max").ToArray());
+                lstPatterns.SelectedItem = current.ToString();
                 // Each entry shows a swatch of its hatch next to its name.
                 lstPatterns.DrawItem += (s, e) => {
                     if (e.Index < 0) return;
                     e.DrawBackground();
-                    var hs = (HatchStyle)lstPatterns.Items[e.Index];
-                    using (HatchBrush hb = new HatchBrush(hs, Color.Black, Color.White))
+                    string name = (string)lstPatterns.Items[e.Index];
+                    using (HatchBrush hb = new HatchBrush((HatchStyle)Enum.Parse(typeof(HatchStyle), name), Color.Black, Color.White))
                         e.Graphics.FillRectangle(hb, e.Bounds.X + 2, e.Bounds.Y + 2, 40, e.Bounds.Height - 4);
                     using (Brush b = new SolidBrush(e.ForeColor))
-                        e.Graphics.DrawString(hs.ToString(), e.Font, b, e.Bounds.X + 48, e.Bounds.Y + 4);
+                        e.Graphics.DrawString(name, e.Font, b, e.Bounds.X + 48, e.Bounds.Y + 4);
                 };
                 Button btnOk = new Button { Name = "btnOk", Text = "OK", Location = new Point(60, 290), DialogResult = DialogResult.OK };
                 Button btnCancel = new Button { Text = "Cancel", Location = new Point(150, 290), DialogResult = DialogResult.Cancel };
                 picker.Controls.AddRange(new Control[] { lstPatterns, btnOk, btnCancel });
                 picker.AcceptButton = btnOk;
                 picker.CancelButton = btnCancel;
-                if (picker.ShowDialog(this) == DialogResult.OK && lstPatterns.SelectedItem != null)
-                    return (HatchStyle)lstPatterns.SelectedItem;
-                return null;
+                return picker.ShowDialog(this) == DialogResult.OK ? lstPatterns.SelectedItem as string : null;
             }
         }
 
@@ -240,6 +240,9 @@ namespace My_Project
 
             if (lstP != null) {
                 lstP.DataSource = null;
+                // A new binding context drops the old list position, which Mono would otherwise
+                // select even after the list has become empty.
+                lstP.BindingContext = new BindingContext();
                 lstP.DataSource = _horizons;
                 lstP.DisplayMember = "Name";
             }
