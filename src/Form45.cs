@@ -1057,7 +1057,8 @@ namespace My_Project
 
         /// <summary>
         /// This and UpdateStatusFault set the same statusStrip1.BackColor and coordinate label
-        /// colour, and whichever runs last decides.
+        /// colour. The strip takes the colour of the active horizon or fault, and only goes back
+        /// to the control colour when neither is active.
         /// </summary>
         private void UpdateStatusHorizon()
         {
@@ -1077,7 +1078,7 @@ namespace My_Project
             }
             else
             {
-                statusStrip1.BackColor = SystemColors.Control;
+                if (activeFault == null) statusStrip1.BackColor = SystemColors.Control;
                 toolStripStatusLabel1.ForeColor = Color.Black;
                 lblHorizon.ForeColor = Color.Black;
                 btnHorizonManager.ForeColor = Color.Black;
@@ -1106,7 +1107,7 @@ namespace My_Project
             }
             else
             {
-                statusStrip1.BackColor = SystemColors.Control;
+                if (activeHorizon == null) statusStrip1.BackColor = SystemColors.Control;
                 toolStripStatusLabel1.ForeColor = Color.Black;
                 lblFault.ForeColor = Color.Black;
                 btnFaultManager.ForeColor = Color.Black;
