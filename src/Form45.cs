@@ -1323,8 +1323,9 @@ namespace My_Project
             {
                 ChartArea x1 = chart1.ChartAreas[0];
 
-                // Image.FromFile keeps the file open for the life of the image.
-                originalBackgroundImage = Image.FromFile(openFileDialog1.FileName);
+                // Image.FromFile keeps the file open for the life of the image. The 32-bit copy
+                // lets the opacity's alpha apply to a JPEG's pixels under Mono too.
+                originalBackgroundImage = new Bitmap(Image.FromFile(openFileDialog1.FileName));
                 
                 // Reset Opacity to 100%
                 if (trackBarOpacity != null) trackBarOpacity.Value = 100;
