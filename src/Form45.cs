@@ -1536,6 +1536,8 @@ namespace My_Project
             set_scale_fun();
 
             title_position = 0;
+            // The count restarts, so the titles of an earlier Set Scale go too.
+            chart1.Titles.Clear();
 
             // X軸標題
             string titleName = "Time (sec)";
