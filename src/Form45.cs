@@ -1622,17 +1622,19 @@ namespace My_Project
         }
 
         /// <summary>
-        /// Ends any drag and saves horizons.dat.
+        /// Ends any drag and saves the file of the dragged segment: faults.dat for a fault's,
+        /// else horizons.dat.
         /// </summary>
         private void chart1_MouseUp(object sender, MouseEventArgs e)
         {
             if (draggedPoint != null)
             {
+                 bool faultDragged = total_faults.Any(f => f.Segments.Contains(draggedSegment));
                  draggedPoint = null;
                  draggedSegment = null;
                  draggedPointIndex = -1;
                  // Save changes linked to chart data
-                 SaveHorizons();
+                 if (faultDragged) SaveFaults(); else SaveHorizons();
              }
         }
         
