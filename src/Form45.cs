@@ -1852,8 +1852,9 @@ namespace My_Project
             }
             else
             {
-                // 軸正向時：螢幕下方 -> 數值較小 (Y1)
-                pY = (y_secondpixel - y) / (y_secondpixel - y_firstpixel) * (y_secondvalue - y_firstvalue) + y_firstvalue;
+                // 軸正向時：y_min 為較大值，同樣在螢幕上方 (standard view: y_min holds the larger
+                // value and is at the top too, so the top pixel gives y_min and the bottom y_max)
+                pY = (y - y_firstpixel) / (y_secondpixel - y_firstpixel) * (y_secondvalue - y_firstvalue) + y_firstvalue;
             }
             return pY;
         }
