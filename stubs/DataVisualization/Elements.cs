@@ -4,7 +4,6 @@
 // Chart.cs lays them out, paints them and hit-tests them.
 using System;
 using System.Collections.ObjectModel;
-using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using System.Linq;
@@ -381,7 +380,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
         public ChartElementCollection<LegendCell> Cells { get; }
     }
 
-    public class LegendCell : ChartNamedElement
+    public class LegendCell : ChartElement
     {
         private Size seriesSymbolSize = new Size(200, 70);
         private Margins margins = new Margins(0, 0, 15, 15);
