@@ -1825,8 +1825,8 @@ namespace My_Project
         }
 
         /// <summary>
-        /// Maps a mouse pixel Y to a data value and checks the axis's current IsReversed state on
-        /// every call.
+        /// Maps a mouse pixel Y to a data value linearly across the inner plot area: the top edge
+        /// gives y_min and the bottom edge gives y_max.
         /// </summary>
         public float yconversion(float y)
         {
@@ -1840,23 +1840,11 @@ namespace My_Project
             // Zero plot height returns y_min instead of dividing by zero.
             if (Math.Abs(y_secondpixel - y_firstpixel) < 0.001f) return y_firstvalue;
 
-            // 隨時檢查當前軸的反轉狀態
-            float pY;
-            // Example for the reversed case with the default layout on an 804 px tall chart: plot
-            // top about 99.29 and bottom about 725.61 give 0.5 at the top. The midpoint 412.45
-            // maps to 0.5 + 2.7 × 0.5 = 1.85.
-            if (chart1.ChartAreas[0].AxisY.IsReversed)
-            {
-                // 軸反轉時：螢幕下方 -> 數值較大 (Y2)
-                pY = (y - y_firstpixel) / (y_secondpixel - y_firstpixel) * (y_secondvalue - y_firstvalue) + y_firstvalue;
-            }
-            else
-            {
-                // 軸正向時：y_min 為較大值，同樣在螢幕上方 (standard view: y_min holds the larger
-                // value and is at the top too, so the top pixel gives y_min and the bottom y_max)
-                pY = (y - y_firstpixel) / (y_secondpixel - y_firstpixel) * (y_secondvalue - y_firstvalue) + y_firstvalue;
-            }
-            return pY;
+            // In both views y_min is at the top and y_max at the bottom (the axis is reversed
+            // only when y_min is the smaller value). Example with the default layout on an
+            // 804 px tall chart: plot top about 99.29 and bottom about 725.61 give 0.5 at the
+            // top. The midpoint 412.45 maps to 0.5 + 2.7 × 0.5 = 1.85.
+            return (y - y_firstpixel) / (y_secondpixel - y_firstpixel) * (y_secondvalue - y_firstvalue) + y_firstvalue;
         }
 
         /// <summary>
