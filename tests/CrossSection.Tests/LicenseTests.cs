@@ -51,6 +51,10 @@ namespace CrossSection.Tests
         {
             this.server = server;
             Ui.Settings["LicenseServerUrl"] = server.Url;
+            // Mono's settings provider reads the entry assembly's .config, and the test host has none:
+            // point it at the program's own, as when the program runs.
+            object files = Ui.Get<object>(Ui.Settings.Providers["LocalFileSettingsProvider"], "impl");
+            Ui.Get<System.Configuration.ExeConfigurationFileMap>(files, "exeMapCurrent").ExeConfigFilename = typeof(LicenseManager).Assembly.Location + ".config";
         }
 
         [Fact]
