@@ -2045,11 +2045,11 @@ namespace My_Project
         /// <summary>
         /// Paints the layer fills and then every traced line over the inner plot area, only for the
         /// ChartArea element. Segment series are transparent, so what the user sees as horizons and
-        /// faults comes from here. Nothing is painted here while total_horizons is empty.
+        /// faults comes from here. Nothing is painted here while there is no horizon and no fault.
         /// </summary>
         private void Chart1_PostPaint(object sender, ChartPaintEventArgs e)
         {
-            if (!(e.ChartElement is ChartArea) || total_horizons.Count == 0) return;
+            if (!(e.ChartElement is ChartArea) || (total_horizons.Count == 0 && total_faults.Count == 0)) return;
 
             ChartArea ca = (ChartArea)e.ChartElement;
             Graphics g = e.ChartGraphics.Graphics;

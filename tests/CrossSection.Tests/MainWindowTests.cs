@@ -175,6 +175,15 @@ namespace CrossSection.Tests
             using (Form45 form = MainWindow.Ready("L1"))
             {
                 Ui.WithDialogs(() => Ui.Click(form, "Digitize"), Ui.Press("OK", "Please add or select a horizon or fault first."));
+                // A fault traced while no horizon exists is painted too.
+                MainWindow.CreateFault(form, "F1", Color.Lime);
+                MainWindow.Activate(form, "faultManagerToolStripMenuItem", "F1");
+                MainWindow.Digitize(form, MainWindow.Px(form, 120, 0.6), MainWindow.Px(form, 120, 3.0));
+                using (Bitmap painted = MainWindow.Paint(form))
+                {
+                    Point onFault = MainWindow.Px(form, 120, 1.8);
+                    Assert.Equal(Color.Lime.ToArgb(), painted.GetPixel(onFault.X, onFault.Y).ToArgb());
+                }
                 MainWindow.CreateHorizon(form, "H1", Color.Red);
                 MainWindow.Activate(form, "horizonManagerToolStripMenuItem", "H1");
                 MainWindow.Digitize(form, MainWindow.Px(form, 100, 1.0), MainWindow.Px(form, 150, 1.5), MainWindow.Px(form, 200, 1.2));
@@ -183,7 +192,7 @@ namespace CrossSection.Tests
                 Assert.Equal(new[] { 100.0, 150.0, 200.0 }, segment.X.Select(v => Math.Round(v)));
                 Assert.Equal(new[] { 1.0, 1.5, 1.2 }, segment.Y.Select(v => Math.Round(v, 1)));
                 Assert.Equal(3, File.ReadAllLines(Path.Combine(data, "horizons.dat")).Count(l => l.StartsWith("L1\tH1\tH1_Seg_1\t")));
-                Assert.Equal(new[] { "H1" }, MainWindow.Chart(form).Legends["Legend1"].CustomItems.Select(i => i.Name));
+                Assert.Equal(new[] { "H1", "F1" }, MainWindow.Chart(form).Legends["Legend1"].CustomItems.Select(i => i.Name));
                 using (Bitmap painted = MainWindow.Paint(form))
                 {
                     Point middle = MainWindow.Px(form, 150, 1.5);
