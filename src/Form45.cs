@@ -2142,9 +2142,9 @@ namespace My_Project
             var lastHorizons = new Dictionary<string, Horizon>();
 
             // Sweep from left to right over criticalX. At each x the horizons defined there are
-            // sorted by interpolated Y value in ascending order, and each neighbouring pair
-            // becomes a top/bottom band. The band takes its fill from the upper member of the
-            // pair. A band's polygon keeps growing while the pair stays adjacent, and it is drawn
+            // sorted by interpolated Y value from the top of the plot down (ascending on a
+            // reversed Y axis, descending otherwise), and each neighbouring pair becomes a
+            // top/bottom band. The band takes its fill from the upper member of the pair. A band's polygon keeps growing while the pair stays adjacent, and it is drawn
             // as soon as an x comes where the pair is missing.
             foreach (float x in criticalX)
             {
@@ -2152,7 +2152,7 @@ namespace My_Project
                 var activeHorizons = total_horizons
                     .Select(h => new { Hor = h, Y = GetInterpolatedY(GetAllPointsSorted(h), x) })
                     .Where(val => val.Y != null)
-                    .OrderBy(val => val.Y.Value)
+                    .OrderBy(val => ca.AxisY.IsReversed ? val.Y.Value : -val.Y.Value)
                     .Select(val => val.Hor)
                     .ToList();
 
@@ -2184,7 +2184,7 @@ namespace My_Project
                     }
 
                     currentPolygons[pairKey][0].Add(new PointF(x, yTop.Value));
-                    currentPolygons[pairKey][1].Add(new PointF(x, Math.Max(yTop.Value, yBottom.Value)));
+                    currentPolygons[pairKey][1].Add(new PointF(x, yBottom.Value));
                     activeKeysAtThisX.Add(pairKey);
                 }
 

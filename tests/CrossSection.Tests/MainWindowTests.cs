@@ -331,7 +331,9 @@ namespace CrossSection.Tests
             {
                 $"H|H1|{Color.Red.ToArgb()}|1|{Color.Orange.ToArgb()}|4|Sandstone",
                 $"H|H2|{Color.Blue.ToArgb()}|0|{Color.Yellow.ToArgb()}|4|",
+                $"H|H0|{Color.Green.ToArgb()}|0|{Color.Yellow.ToArgb()}|4|",
                 "L1\tH1\tH1_Seg_1\t100\t0\t1", "L1\tH1\tH1_Seg_1\t200\t0\t1",
+                "L1\tH0\tH0_Seg_1\t100\t0\t0.7", "L1\tH0\tH0_Seg_1\t200\t0\t0.7",
                 "L1\tH2\tH2_Seg_1\t100\t0\t2", "L1\tH2\tH2_Seg_1\t200\t0\t2",
             });
             using (Form45 form = MainWindow.Ready("L1"))
@@ -347,6 +349,16 @@ namespace CrossSection.Tests
                 Assert.Equal("Pattern_H1", item.Image);
                 Assert.Contains(chart.Images, i => i.Name == "Pattern_H1");
                 Assert.Equal("Sandstone", item.Cells[1].Text);
+
+                // In the standard view (values grow upward) the band below H1 on screen lies
+                // between 1 and 0.7.
+                MainWindow.SetScale(form, "92", "243", "3.2", "0.5", "0.5", "L1");
+                using (Bitmap painted = MainWindow.Paint(form))
+                {
+                    Point below = MainWindow.Px(form, 150, 0.85), above = MainWindow.Px(form, 150, 1.5);
+                    Assert.Equal(Color.Orange.ToArgb(), painted.GetPixel(below.X, below.Y).ToArgb());
+                    Assert.NotEqual(Color.Orange.ToArgb(), painted.GetPixel(above.X, above.Y).ToArgb());
+                }
             }
         }
 
