@@ -414,7 +414,8 @@ namespace My_Project
                                     g.FillRectangle(hb, rect);
                             }
                             
-                            g.DrawRectangle(new Pen(Color.Black, 2), 0, 0, 63, 63);
+                            using (Pen border = new Pen(Color.Black, 2))
+                                g.DrawRectangle(border, 0, 0, 63, 63);
                         }
                         
                         chart1.Images.Add(new NamedImage(imgName, patternThumb));
@@ -1057,8 +1058,8 @@ namespace My_Project
 
         /// <summary>
         /// This and UpdateStatusFault set the same statusStrip1.BackColor and coordinate label
-        /// colour. The strip takes the colour of the active horizon or fault, and only goes back
-        /// to the control colour when neither is active.
+        /// colour. The strip and the coordinate label take the colours of the active horizon or
+        /// fault, and only go back to the control colour and black when neither is active.
         /// </summary>
         private void UpdateStatusHorizon()
         {
@@ -1078,8 +1079,11 @@ namespace My_Project
             }
             else
             {
-                if (activeFault == null) statusStrip1.BackColor = SystemColors.Control;
-                toolStripStatusLabel1.ForeColor = Color.Black;
+                if (activeFault == null)
+                {
+                    statusStrip1.BackColor = SystemColors.Control;
+                    toolStripStatusLabel1.ForeColor = Color.Black;
+                }
                 lblHorizon.ForeColor = Color.Black;
                 btnHorizonManager.ForeColor = Color.Black;
                 lblActiveHorizon.ForeColor = Color.Black;
@@ -1107,8 +1111,11 @@ namespace My_Project
             }
             else
             {
-                if (activeHorizon == null) statusStrip1.BackColor = SystemColors.Control;
-                toolStripStatusLabel1.ForeColor = Color.Black;
+                if (activeHorizon == null)
+                {
+                    statusStrip1.BackColor = SystemColors.Control;
+                    toolStripStatusLabel1.ForeColor = Color.Black;
+                }
                 lblFault.ForeColor = Color.Black;
                 btnFaultManager.ForeColor = Color.Black;
                 lblActiveFault.ForeColor = Color.Black;
@@ -1228,28 +1235,32 @@ namespace My_Project
         /// <summary>
         /// Title positions are percentages of the chart, so the pixel inputs are divided by the
         /// chart size. Example: X 38 on 1333 px gives 2.85, and Y 28 on 804 px gives 3.48.
-        /// Non-numeric text throws FormatException, which is not caught here.
+        /// Non-numeric text is reported, and then no title is added and Undo is left as it was.
         /// </summary>
         private void button2_Click(object sender, EventArgs e)
         {
-            button3.Enabled = true;
-            string titleName = textBox7.Text;
+            try
+            {
+                string titleName = textBox7.Text;
 
-            float X1, X2, width_chart;
-            X1 = float.Parse(textBox14.Text);
-            width_chart = chart1.Width;
-            X2 = (X1 / width_chart) * 100;
+                float X1, X2, width_chart;
+                X1 = float.Parse(textBox14.Text);
+                width_chart = chart1.Width;
+                X2 = (X1 / width_chart) * 100;
 
-            float Y1, Y2, height_chart;
-            Y1 = float.Parse(textBox8.Text);
-            height_chart = chart1.Height;
-            Y2 = (Y1 / height_chart) * 100;
+                float Y1, Y2, height_chart;
+                Y1 = float.Parse(textBox8.Text);
+                height_chart = chart1.Height;
+                Y2 = (Y1 / height_chart) * 100;
 
-            float font_size = float.Parse(textBox1.Text);
+                float font_size = float.Parse(textBox1.Text);
 
-            int selected_index = comboBox1.SelectedIndex;
+                int selected_index = comboBox1.SelectedIndex;
 
-            GetChartTitle(titleName,X2, Y2, font_size, selected_index);
+                GetChartTitle(titleName,X2, Y2, font_size, selected_index);
+                button3.Enabled = true;
+            }
+            catch (Exception ex) { MessageBox.Show("Error adding label: " + ex.Message); }
         }
 
         /// <summary>
@@ -1373,9 +1384,11 @@ namespace My_Project
             using (Graphics g = Graphics.FromImage(bmp))
             {
                 System.Drawing.Imaging.ColorMatrix colorMatrix = new System.Drawing.Imaging.ColorMatrix { Matrix33 = opacity };
-                System.Drawing.Imaging.ImageAttributes imgAttr = new System.Drawing.Imaging.ImageAttributes();
-                imgAttr.SetColorMatrix(colorMatrix, System.Drawing.Imaging.ColorMatrixFlag.Default, System.Drawing.Imaging.ColorAdjustType.Bitmap);
-                g.DrawImage(originalBackgroundImage, new Rectangle(0, 0, bmp.Width, bmp.Height), 0, 0, originalBackgroundImage.Width, originalBackgroundImage.Height, GraphicsUnit.Pixel, imgAttr);
+                using (System.Drawing.Imaging.ImageAttributes imgAttr = new System.Drawing.Imaging.ImageAttributes())
+                {
+                    imgAttr.SetColorMatrix(colorMatrix, System.Drawing.Imaging.ColorMatrixFlag.Default, System.Drawing.Imaging.ColorAdjustType.Bitmap);
+                    g.DrawImage(originalBackgroundImage, new Rectangle(0, 0, bmp.Width, bmp.Height), 0, 0, originalBackgroundImage.Width, originalBackgroundImage.Height, GraphicsUnit.Pixel, imgAttr);
+                }
             }
 
             string newName = "BgImage_" + Guid.NewGuid().ToString();
