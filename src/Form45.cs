@@ -2157,8 +2157,9 @@ namespace My_Project
             // Sweep from left to right over criticalX. At each x the horizons defined there are
             // sorted by interpolated Y value from the top of the plot down (ascending on a
             // reversed Y axis, descending otherwise), and each neighbouring pair becomes a
-            // top/bottom band. The band takes its fill from the upper member of the pair. A band's polygon keeps growing while the pair stays adjacent, and it is drawn
-            // as soon as an x comes where the pair is missing.
+            // top/bottom band. The band takes its fill from the upper member of the pair. A band's
+            // polygon keeps growing while the pair stays adjacent, and it is drawn as soon as an x
+            // comes where the pair is missing.
             foreach (float x in criticalX)
             {
                 // 取得此 X 交叉的所有 Horizon 並依 Y 排序
