@@ -31,7 +31,6 @@ namespace My_Project
             textBox3.Text = x_max.ToString();
 
             textBox4.Text = y_min.ToString();
-            textBox4.Text = y_min.ToString();
             textBox5.Text = y_max.ToString();
             textBox9.Text = "0.5";
 
@@ -113,8 +112,7 @@ namespace My_Project
             get
             {
                 // Holds horizons.dat, faults.dat and scales.dat.
-                string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Geo Tools", "Cross Section");
-                return path;
+                return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Geo Tools", "Cross Section");
             }
         }
         /// <summary>
@@ -1226,9 +1224,9 @@ namespace My_Project
             Set_Scale_Btn.Enabled = false;
             button5.Enabled = false;
             comboBox1.SelectedIndex=0;
-            textBox1.Text = 14.ToString();
-            textBox14.Text = 38.ToString();
-            textBox8.Text = 28.ToString();
+            textBox1.Text = "14";
+            textBox14.Text = "38";
+            textBox8.Text = "28";
             textBox7.Text = "NW";
         }
 
@@ -1391,7 +1389,7 @@ namespace My_Project
                 }
             }
 
-            string newName = "BgImage_" + Guid.NewGuid().ToString();
+            string newName = "BgImage_" + Guid.NewGuid();
             chart1.Images.Add(new NamedImage(newName, bmp));
             chart1.ChartAreas[0].BackImage = newName;
 
@@ -2014,7 +2012,6 @@ namespace My_Project
                     {
                          if (indicator == 1)
                          {
-                             int x = e.X; int y = e.Y; 
                              using (Brush brush = new SolidBrush(currentLineColor))
                              {
                                  g.FillEllipse(brush, first_point_X - 3, first_point_Y - 3, 6, 6);
@@ -2024,7 +2021,7 @@ namespace My_Project
                              // the next repaint clears it again.
                              chart1.Refresh();
                           
-                             g.DrawLine(p, first_point_X, first_point_Y, x, y);                           
+                             g.DrawLine(p, first_point_X, first_point_Y, e.X, e.Y);                           
                          }
                     }
                 }
