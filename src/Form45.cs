@@ -1330,7 +1330,7 @@ namespace My_Project
 
             if(openFileDialog1.ShowDialog() == DialogResult.OK)
             {
-                ChartArea x1 = chart1.ChartAreas[0];
+                ChartArea area = chart1.ChartAreas[0];
 
                 // Image.FromFile keeps the file open for the life of the image. The 32-bit copy
                 // lets the opacity's alpha apply to a JPEG's pixels under Mono too.
@@ -1344,13 +1344,13 @@ namespace My_Project
                 UpdateBackgroundImageOpacity();
 
                 // Layout Stabilization
-                x1.BackImageAlignment = ChartImageAlignmentStyle.Center;
-                x1.BackImageWrapMode = System.Windows.Forms.DataVisualization.Charting.ChartImageWrapMode.Scaled;
-                x1.BackColor = Color.Transparent;
+                area.BackImageAlignment = ChartImageAlignmentStyle.Center;
+                area.BackImageWrapMode = System.Windows.Forms.DataVisualization.Charting.ChartImageWrapMode.Scaled;
+                area.BackColor = Color.Transparent;
                 // A fixed layout keeps the pixel-to-value mapping stable. UpdatePixelConstants
                 // must run after any change here.
-                x1.Position.X = 0; x1.Position.Y = 0; x1.Position.Width = 90; x1.Position.Height = 95;
-                x1.InnerPlotPosition.X = 8.5f; x1.InnerPlotPosition.Y = 13; x1.InnerPlotPosition.Width = 88; x1.InnerPlotPosition.Height = 82;
+                area.Position.X = 0; area.Position.Y = 0; area.Position.Width = 90; area.Position.Height = 95;
+                area.InnerPlotPosition.X = 8.5f; area.InnerPlotPosition.Y = 13; area.InnerPlotPosition.Width = 88; area.InnerPlotPosition.Height = 82;
                 
                 UpdatePixelConstants();
             }
