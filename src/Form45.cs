@@ -817,7 +817,7 @@ namespace My_Project
         /// <summary>
         /// 1 means the current segment has at least one point, which enables the rubber band.
         /// </summary>
-        int indicator=0;
+        int rubber_band_indicator=0;
 
         float x_max;
         float x_min;
@@ -1156,7 +1156,7 @@ namespace My_Project
                 activeFault = null;
                 digitize_state = false; // Stop drawing mode
                 currentSegment = null;  // Discard current drawing
-                indicator = 0;
+                rubber_band_indicator = 0;
                 
                 // Reset Cursor if needed
                 chart1.Cursor = Cursors.Arrow;
@@ -1672,7 +1672,7 @@ namespace My_Project
                 // Digitizing Mode
                  if (activeHorizon != null || activeFault != null) // Need a target
                  {
-                     indicator = 1;
+                     rubber_band_indicator = 1;
                      
                      float converted_x = xconversion(e.X);
                      float converted_y = yconversion(e.Y);
@@ -1960,7 +1960,7 @@ namespace My_Project
                     }
 
                     currentSegment = null;
-                    indicator = 0;
+                    rubber_band_indicator = 0;
                     UpdateCustomLegend(); // Sync legend without flush refresh
                 }
             }
@@ -2010,7 +2010,7 @@ namespace My_Project
                 {
                     if (digitize_state && (activeHorizon != null || activeFault != null))
                     {
-                         if (indicator == 1)
+                         if (rubber_band_indicator == 1)
                          {
                              using (Brush brush = new SolidBrush(currentLineColor))
                              {
@@ -2047,7 +2047,7 @@ namespace My_Project
 
             digitize_state = true;
             currentSegment = null; // Ready for new
-            indicator = 0;
+            rubber_band_indicator = 0;
             chart1.Cursor = Cursors.Cross;
             digitize_count++;
         }
