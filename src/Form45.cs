@@ -367,7 +367,7 @@ namespace My_Project
                 }
             }
 
-            // 3. Pattern Legend (Legend2) - Direct manipulation without Flush
+            // 3. Pattern Legend (Legend2)
             if (chart1.Legends.Count >= 2)
             {
                 Legend patternLegend = chart1.Legends["Legend2"];
@@ -379,7 +379,7 @@ namespace My_Project
                     // Legend2 lists only horizons that have segments and a fill.
                     if (h.Segments.Count > 0 && h.FillStyle != HorizonFillStyle.None)
                     {
-                        // Create unique image for pattern - use a deterministic name or check existence
+                        // Create unique image for pattern
                         string imgName = "Pattern_" + h.Name;
                         
                         // Remove existing image with same name if any (cleanup)
@@ -1961,7 +1961,7 @@ namespace My_Project
 
                     currentSegment = null;
                     rubber_band_indicator = 0;
-                    UpdateCustomLegend(); // Sync legend without flush refresh
+                    UpdateCustomLegend(); // Sync legend
                 }
             }
         }
